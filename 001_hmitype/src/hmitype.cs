@@ -356,4 +356,50 @@ namespace hmitype
         public ushort endy;
         public byte huanhang;
     };
+    /// <summary>
+    /// A span of a byte buffer, from star to end inclusive.
+    /// </summary>
+    public struct PosLaction
+    {
+        public ushort star;
+        public ushort end;
+    }
+    /// <summary>
+    /// Header of a font file: glyph size, code ranges, and where the name and glyph index start.
+    /// </summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
+    public struct zimoxinxi
+    {
+        public byte Password;
+        public byte encode;
+        public byte state;
+        public byte qumo;
+        public byte fontdataadd8byte; //字模地址以8字节为单位
+        public byte w;
+        public byte h;
+        public byte codeh_star;
+        public byte codeh_end;
+        public byte codel_star;
+        public byte codel_end;
+        public byte codelT0;
+        public byte encodenamebeg;    //字库名称长度
+        public ushort zimoascbeg;     //索引相对数据地址的位置
+        public uint qyt;              //字数
+        public uint dataaddr;         //数据地址
+    }
+    /// <summary>
+    /// One glyph index entry: its code, a 3-byte data offset, widths and data size in bytes.
+    /// </summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 1)]
+    public struct fontsuoyintype
+    {
+        public ushort code;
+        public byte addr0;
+        public byte addr1;
+        public byte addr2;
+        public byte w;
+        public byte l;
+        public byte r;
+        public ushort size;
+    }
 }

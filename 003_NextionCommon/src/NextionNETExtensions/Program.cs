@@ -478,11 +478,12 @@ namespace NextionNETExtensions
         }
         /// <summary>
         /// Copies the image first, then clones the crop area from that copy in the same pixel
-        /// format.
+        /// format. Image.Clone copies the pixels as they are: under Mono, new Bitmap(img) draws
+        /// from a cache that misses what was written through LockBits.
         /// </summary>
         private static Image cropImage(Image img, Rectangle cropArea)
         {
-            var bmpImage = new Bitmap(img);
+            var bmpImage = (Bitmap)img.Clone();
             return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
         }
 

@@ -17,6 +17,7 @@ namespace NextionCommon.HMI
         /// <summary>
         /// True when the object's vscope attribute marks it as global.
         /// </summary>
+        [Newtonsoft.Json.JsonProperty]
         public bool Global { get; internal set; }
         public int Height { get; set; }
         public int Id { get; set; }
