@@ -31,7 +31,6 @@ namespace HMIFORM
             if (args.Length > 1)
             {
                 form.Myapp = Myapp_inf.Open(args[1]);
-                form.Text += " - " + args[1];
             }
             Application.Run(form);
         }
