@@ -189,6 +189,7 @@ namespace NextionNETExtensions
                         b.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
                         pg.Data = ms.ToArray();
                     }
+                    b.Dispose();
 
                     str.Pictures.Add(pg);
 
@@ -231,6 +232,7 @@ namespace NextionNETExtensions
                     }
 
                     str.Fonts.Add(font);
+                    File0.Dispose();
                 }
 
                 foreach (var p in Myapp.ResourcesPages)
@@ -483,8 +485,8 @@ namespace NextionNETExtensions
         /// </summary>
         private static Image cropImage(Image img, Rectangle cropArea)
         {
-            var bmpImage = (Bitmap)img.Clone();
-            return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
+            using (var bmpImage = (Bitmap)img.Clone())
+                return bmpImage.Clone(cropArea, bmpImage.PixelFormat);
         }
 
         /// <summary>
