@@ -66,7 +66,7 @@ namespace NextionNETExtensions
                             .OfType<Bar>()
                             .OrderBy(i => i.Items.Count)
                             .Where(i => i.Items.OfType<ButtonItem>().Any(j => j.Text == "Debug"))
-                            .FirstOrDefault() as Bar;
+                            .FirstOrDefault();
 
                         var btn = new ButtonItem()
                         {
@@ -178,8 +178,7 @@ namespace NextionNETExtensions
                 int picindex = 0;
                 foreach (var pic in Myapp.ResourcesPictrues)
                 {
-                    var tmp_pic = pic;
-                    var b = AppServer.GetResources_PictureFileToBitmap(Myapp.ColFileSystem0, tmp_pic.file.FileName);
+                    var b = AppServer.GetResources_PictureFileToBitmap(Myapp.ColFileSystem0, pic.file.FileName);
 
                     // Index follows the order of the picture resources, starting at 0.
                     var pg = new HMIPicture() { Index = picindex };
@@ -379,9 +378,7 @@ namespace NextionNETExtensions
                 // The pixel buffer is locked as 32bpp premultiplied ARGB so the glyph bytes can be
                 // written straight into it through the pointer.
                 System.Drawing.Imaging.BitmapData bd = tempBmp.LockBits(rect, System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppPArgb);
-                IntPtr ptr = bd.Scan0;
-
-                byte* pixels = (byte*)(void*)ptr;
+                byte* pixels = (byte*)bd.Scan0;
 
                 byte[] buff = new byte[4];
                 int x = zimo0.h, y = 0;
@@ -462,11 +459,11 @@ namespace NextionNETExtensions
                 // kept.
                 if(width != 0 && height != 0)
                 {
-                    using (var x1 = cropImage(tempBmp, new System.Drawing.Rectangle(0, 0, width, height)))
+                    using (var cropped = cropImage(tempBmp, new System.Drawing.Rectangle(0, 0, width, height)))
                     {
                         using (MemoryStream ms = new MemoryStream())
                         {
-                            x1.Save(ms, ImageFormat.Png);
+                            cropped.Save(ms, ImageFormat.Png);
                             return ms.ToArray();
                         }
 
