@@ -8,17 +8,17 @@ namespace hmitype
     /// </summary>
     public static class Kuozhan
     {
-        public static byte[] GetbytesssASCII(string str)
+        public static byte[] GetbytesASCII(string str)
         {
             return Encoding.ASCII.GetBytes(str);
         }
         /// <summary>
         /// The string's ASCII bytes in exactly lenth bytes, cut or padded with zeros.
         /// </summary>
-        public static byte[] GetbytesssASCII(string str, int lenth)
+        public static byte[] GetbytesASCII(string str, int lenth)
         {
             byte[] buf = new byte[lenth];
-            byte[] cha = GetbytesssASCII(str);
+            byte[] cha = GetbytesASCII(str);
             Array.Copy(cha, buf, Math.Min(cha.Length, lenth));
             return buf;
         }

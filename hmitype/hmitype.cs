@@ -135,8 +135,8 @@ namespace hmitype
         /// </summary>
         public static unsafe byte makestr(byte* v1, string str, uint lenth)
         {
-            byte[] cha = Kuozhan.GetbytesssASCII(str);
-            cha = Kuozhan.Gethebingbytes(cha, Kuozhan.GetbytesssASCII("", 1));//字符串终结符
+            byte[] cha = Kuozhan.GetbytesASCII(str);
+            cha = Kuozhan.Gethebingbytes(cha, Kuozhan.GetbytesASCII("", 1));//字符串终结符
             fixed(byte* v2=cha)
             {
                  return makestr(v1,  v2,  lenth);
